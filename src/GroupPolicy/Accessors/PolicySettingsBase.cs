@@ -93,7 +93,7 @@ public abstract class PolicySettingsBase
     String session = ExplicitSessionKey.HasValue ? ExplicitSessionKey.Value.ToString("B")
       : (ExplicitSession ?? Process.GetCurrentProcess().SessionId).ToString();
     using (RegistryKey key = Registry.LocalMachine.OpenSubKey(PolicyKey + @"\" + session + @"\" + setting.Path))
-      return (key == null ? null : key.GetValue(setting.Value)) ?? setting.Default;
+      return key?.GetValue(setting.Value) ?? setting.Default;
   }
 }
 }
